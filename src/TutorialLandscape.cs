@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using ByTheTale.StateMachine;
+
+/// <summary>
+/// Uses the base tutorial unchanged.
+/// </summary>
+public class TutorialLandscape : Tutorial
+{
+}
