@@ -39,7 +39,8 @@ public class AdInCubeAdProvider : AdProvider
         {
             Debug.Log("Ad fetched");
             isRewardedVideoLoaded = true;
-            OnRewardedVideoLoaded();
+            // Nothing may have asked to hear of the load, so it is invoked only when set.
+            OnRewardedVideoLoaded?.Invoke();
             EventManager.TriggerEvent(GameEvent.REWARDED_VIDEO_LOADED);
         };
 
@@ -64,7 +65,7 @@ public class AdInCubeAdProvider : AdProvider
             Debug.Log("Ad failed to display: " + errorCode);
             // A display error reports the video as loaded again so buttons stay usable, though the
             // loaded flag stays false.
-            OnRewardedVideoLoaded();
+            OnRewardedVideoLoaded?.Invoke();
         };
     }
 

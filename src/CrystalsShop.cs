@@ -73,6 +73,7 @@ public class CrystalsShop : BaseDialog
                 
             }            
         }
+        addRestoreItem();
         container.GetComponent<RectTransform>().sizeDelta = new Vector2(0, totalHeight());
     }
     

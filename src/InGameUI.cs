@@ -20,6 +20,7 @@ public class InGameUI : MonoBehaviour
     
     void Awake()
     {
+        coinsBarAnimator = coinsBar.GetComponent<Animator>();
         EventManager.StartListening(GameEvent.CASTLE_IMPACT, UpdateHpBar);                
         EventManager.StartListening(GameEvent.CASTLE_MANAGER_INIT, UpdateHpBar);
         EventManager.StartListening(GameEvent.BUY_ROCKET, UpdateRocketPrice);

@@ -19,12 +19,12 @@ public class RocketManager : MonoBehaviour
     }
 
 	/// <summary>
-	/// Scans cells in array order, so the lowest-index empty cell is always filled first; returns
-	/// null when the grid is full.
+	/// Scans the unlocked cells in array order, so the lowest-index empty cell is always filled
+	/// first; returns null when all unlocked cells are full.
 	/// </summary>
 	public Cell FindEmptyCell()
 	{
-		for (int i = 0; i < GameController.inst.cells.Length; i++)
+		for (int i = 0; i < GameController.inst.cellsUnlocked; i++)
 			if(GameController.inst.cells[i].cell.Empty)
 				return GameController.inst.cells[i].cell;
 				
