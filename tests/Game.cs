@@ -47,6 +47,9 @@ public sealed class Game : IDisposable
 
     public string Screen() { return Do("screen"); }
 
+    /// <summary>Everything printed since the game was made.</summary>
+    public string Output { get { return output.ToString(); } }
+
     /// <summary>Quits, lets the change edit the saved game, and launches again.</summary>
     public void Restart(Action<SaveGame> change = null)
     {
