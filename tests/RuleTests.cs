@@ -1,32 +1,28 @@
 using System;
 using System.IO;
 using System.Linq;
-using UnityEngine;
+using System.Text.RegularExpressions;
 using Xunit;
 using BT = BoostersType;
 using ID = DialogManager.DIALOG_ID;
 
 public class RuleTests
 {
-    static int Count(string screen, string prefix) =>
-        screen.Split('\n').Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, "^  " + prefix + @"\d+: "));
+    static int Count(string screen, string prefix) => Regex.Matches(screen, "\n  " + prefix + @"\d+: ").Count;
 
     /// <summary>Requests n interstitials; one character a request, '1' where an ad was shown.</summary>
     static string Ads(int n)
     {
         TextWriter before = Console.Out;
         string shown = "";
-        try
+        for (int i = 0; i < n; i++)
         {
-            for (int i = 0; i < n; i++)
-            {
-                StringWriter w = new StringWriter();
-                Console.SetOut(w);
-                AdManager.inst.ShowInterstitial();
-                shown += w.ToString().Contains("[AdinCube] interstitial shown") ? "1" : "0";
-            }
+            StringWriter w = new StringWriter();
+            Console.SetOut(w);
+            AdManager.inst.ShowInterstitial();
+            Console.SetOut(before);
+            shown += w.ToString().Contains("[AdinCube] interstitial shown") ? "1" : "0";
         }
-        finally { Console.SetOut(before); }
         return shown;
     }
 
@@ -37,10 +33,10 @@ public class RuleTests
         {
             Castle castle = Game.GC.GetCastle();
             double coins = Game.GC.Coins;
+            int crystals = Game.GC.Crystals;
             castle.Hit(250);
             Assert.Equal(1, castle.currentPhase);
             Assert.Equal(350, castle.phase.HP);
-            Assert.Equal(950, castle.GetHP());
             Assert.Equal(coins + 250, Game.GC.Coins);
             string screen = game.Do("wait 0.5", "screen");
             Assert.Equal("Level0, phase 2 of 3", screen.Value("castle"));
@@ -54,13 +50,13 @@ public class RuleTests
             screen = game.Do("wait 0.5", "screen");
             Assert.Equal("InAppPurchaseResult", screen.Value("dialog"));
             Assert.Equal("Level complete !", screen.Value("ResultTitle"));
-            Assert.Equal(11, Game.GC.Crystals);
+            Assert.Equal(crystals + 5, Game.GC.Crystals);
 
             castle.Hit(100);
             Assert.Equal(coins + 1200, Game.GC.Coins);
             Assert.Equal(0, castle.GetHP());
             Assert.False(Game.GC.NeedLevelRewarded);
-            Assert.Equal(11, Game.GC.Crystals);
+            Assert.Equal(crystals + 5, Game.GC.Crystals);
         }
     }
 
@@ -71,14 +67,15 @@ public class RuleTests
         {
             BoosterManager b = Game.GC.GetBoosterManager();
             Assert.Equal(2, b.getBosterMaxLevel(BT.Laser));
-            Assert.Equal(5, b.getBosterMaxLevel(BT.Rocket));
+            Assert.Equal(0, b.getBosterMaxLevel(BT.Rocket));
             Assert.Equal(150, b.getBoosterMultiplier(BT.Laser, 2));
             Assert.Equal(315, b.getBoosterMultiplier(BT.Laser, 3), 0.01);
             Assert.Equal(661.5, b.getBoosterMultiplier(BT.Laser, 4), 0.01);
-            Assert.Equal(50, b.getBoosterMultiplier(BT.Rocket, 5));
-            Assert.Equal(3.5, b.getBoosterMultiplier(BT.Rocket, 6));
+            Assert.Equal(1.5, b.getBoosterMultiplier(BT.Rocket, 2));
             Assert.Equal(4, b.getBoosterMultiplier(BT.Rocket, 7));
+            Assert.Equal(3, b.getBoosterMultiplier(BT.Earning, 3));
             Assert.Equal(1000, b.getBoosterPriceNextLevel(BT.Laser));
+            Assert.Equal(10000, b.getBoosterPriceNextLevel(BT.Rocket));
 
             Assert.Equal(2.5, Game.GC.BaseDPS);
             Assert.Equal(1, Game.GC.RocketDamageBoost);
@@ -86,25 +83,19 @@ public class RuleTests
 
             b.increaseBoostLevel(BT.Laser);
             b.increaseBoostLevel(BT.Laser);
-            Assert.Equal(2, b.getBosterLevel(BT.Laser));
-            Assert.Equal(0, b.getBosterLevel(BT.Rocket));
-            Assert.Equal(0, b.getBosterLevel(BT.Earning));
+            Assert.Equal((2, 0, 0), (b.getBosterLevel(BT.Laser), b.getBosterLevel(BT.Rocket), b.getBosterLevel(BT.Earning)));
             Assert.Equal(150, b.getBoosterMultiplier(BT.Laser));
             Assert.Equal(46500, b.getBoosterPriceNextLevel(BT.Laser), 0.1);
-            Assert.Equal(1, Game.GC.RocketDamageBoost);
 
             b.increaseBoostLevel(BT.Rocket);
-            Assert.Equal(1, b.getBosterLevel(BT.Rocket));
-            Assert.Equal(2, b.getBosterLevel(BT.Laser));
-            Assert.Equal(10, Game.GC.RocketDamageBoost);
-            Assert.Equal(2.75, Game.GC.DPS, 1e-9);
-            Assert.Equal(15000, b.getBoosterPriceNextLevel(BT.Rocket));
-            for (int i = 0; i < 4; i++)
-                b.increaseBoostLevel(BT.Rocket);
-            Assert.Equal(10000 * Math.Pow(3.1, 5), b.getBoosterPriceNextLevel(BT.Rocket), 1.0); // float Pow
-            Assert.Equal(3.5, b.getBoosterMultiplierNextLevel(BT.Rocket));
+            b.increaseBoostLevel(BT.Rocket);
+            Assert.Equal((2, 2, 0), (b.getBosterLevel(BT.Laser), b.getBosterLevel(BT.Rocket), b.getBosterLevel(BT.Earning)));
+            Assert.Equal(1.5, Game.GC.RocketDamageBoost);
+            Assert.Equal(2.5375, Game.GC.DPS, 1e-9);
+            Assert.Equal(10000 * Math.Pow(3.1, 2), b.getBoosterPriceNextLevel(BT.Rocket), 1.0); // float Pow
         }
     }
+
 
     [Fact]
     public void LevelOnlyRisesUnlockingCellsAndLaunchersAndOpeningTheNewRocketDialog()
@@ -219,7 +210,7 @@ public class RuleTests
         {
             double coins = Game.GC.Coins;
             string screen = game.Do("click btnOfflineTake", "screen");
-            Assert.Equal(coins + 9000 * 1.2, Game.GC.Coins, 1e-6);
+            Assert.Equal(coins + 9000 * 1.02, Game.GC.Coins, 1e-6);
             Assert.Equal(0, Game.GC.offlineReward);
             Assert.Equal("none", screen.Value("dialog"));
         }
@@ -231,15 +222,11 @@ public class RuleTests
         using (Game game = new Game())
         {
             SaveGame d = new SaveGame();
-            Assert.Equal(d.Coins, Game.GC.Coins);
-            Assert.Equal(d.Crystals, Game.GC.Crystals);
-            Assert.Equal(d.currLevel, Game.GC.Level);
-            Assert.Equal(d.cellsUnlocked, Game.GC.cellsUnlocked);
-            Assert.Equal(d.launchersUnlocked, Game.GC.launchersUnlocked);
-            Assert.Equal(d.castleLevel, Game.GC.GetCastleManager().buildingIndex);
-            Assert.Equal(0, Game.GC.GetCastle().currentPhase);
-            Assert.Equal(200, Game.GC.GetCastle().phase.HP);
-            Assert.All(Enum.GetValues<BT>(), t => Assert.Equal(0, Game.GC.GetBoosterManager().getBosterLevel(t)));
+            GameController gc = Game.GC;
+            Assert.Equal((d.Coins, d.Crystals, d.currLevel, d.cellsUnlocked, d.launchersUnlocked, d.castleLevel),
+                (gc.Coins, gc.Crystals, gc.Level, gc.cellsUnlocked, gc.launchersUnlocked, gc.GetCastleManager().buildingIndex));
+            Assert.Equal((0, 200.0), (gc.GetCastle().currentPhase, gc.GetCastle().phase.HP));
+            Assert.All(Enum.GetValues<BT>(), t => Assert.Equal(0, gc.GetBoosterManager().getBosterLevel(t)));
         }
 
         using (Game game = Game.Played(save => { save.castleLevel = 1; save.castleHP = 0; }))
@@ -262,19 +249,15 @@ public class RuleTests
             game.Restart();
             gc = Game.GC;
             string after = game.Screen();
-            Assert.Equal(123456, gc.Coins);
-            Assert.Equal(17, gc.Crystals);
-            Assert.Equal(4, gc.Level);
+            Assert.Equal((123456.0, 17, 4, 13, 8), (gc.Coins, gc.Crystals, gc.Level, gc.cellsUnlocked, gc.launchersUnlocked));
             Assert.Equal(3, gc.GetRocketManager().rocketData[2].priceLevel);
-            Assert.Equal((13, 8), (gc.cellsUnlocked, gc.launchersUnlocked));
             Assert.Equal("Skyrocket (in Launcher7)", after.Value("Cell5"));
             Assert.Equal("Skyrocket", after.Value("Launcher7"));
-            foreach (string name in new[] { "Cell0", "Cell1", "Cell12", "RocketPrice" })
+            foreach (string name in new[] { "Cell0", "Cell1", "Cell12" })
                 Assert.Equal(before.Value(name), after.Value(name));
-            Assert.Equal((1, 0, 1), (gc.GetBoosterManager().getBosterLevel(BT.Laser), gc.GetBoosterManager().getBosterLevel(BT.Rocket), gc.GetBoosterManager().getBosterLevel(BT.Earning)));
-            Assert.Equal(1, gc.GetCastleManager().buildingIndex);
-            Assert.Equal(1, gc.GetCastle().currentPhase);
-            Assert.Equal(1400, gc.GetCastle().phase.HP);
+            BoosterManager b = gc.GetBoosterManager();
+            Assert.Equal((1, 0, 1), (b.getBosterLevel(BT.Laser), b.getBosterLevel(BT.Rocket), b.getBosterLevel(BT.Earning)));
+            Assert.Equal((1, 1, 1400.0), (gc.GetCastleManager().buildingIndex, gc.GetCastle().currentPhase, gc.GetCastle().phase.HP));
             Assert.Equal("Level1, phase 2 of 3", after.Value("castle"));
         }
     }

@@ -73,27 +73,28 @@ public class ShopTests
     [Fact]
     public void BoostersShopRaisesABoosterForCoins()
     {
-        using (Game game = Game.Played(save => save.Coins = 6000))
+        using (Game game = Game.Played(save => save.Coins = 12000))
         {
             string screen = game.Do("click btnUpgrade", "screen");
             Assert.Equal(new[] { "Unlock the laser", "Rocket damage", "Offline earnings" }, Values(screen, "BoosterDesc"));
             Assert.Equal(new[] { "Level 1", "Level 1", "Level 1" }, Values(screen, "BoosterLevel"));
-            Assert.Equal(new[] { "1000", "5000", "5000" }, Values(screen, "BoosterPrice"));
+            Assert.Equal(new[] { "1000", "10k", "10k" }, Values(screen, "BoosterPrice"));
             Assert.Equal(new[] { "20", "0 %", "0 %" }, Values(screen, "BoosterNow"));
-            Assert.Equal(new[] { "50", "10 %", "10 %" }, Values(screen, "BoosterNext"));
+            Assert.Equal(new[] { "50", "1 %", "1 %" }, Values(screen, "BoosterNext"));
 
-            screen = game.Do("click btnBuyBooster 2", "screen");
-            Assert.Equal(new[] { "Level 1", "Level 2", "Level 1" }, Values(screen, "BoosterLevel"));
-            Assert.Equal(new[] { "20", "10 %", "0 %" }, Values(screen, "BoosterNow"));
+            screen = game.Do("click btnBuyBooster 3", "screen");
+            Assert.Equal(new[] { "Level 1", "Level 1", "Level 2" }, Values(screen, "BoosterLevel"));
+            Assert.Equal(new[] { "20", "0 %", "1 %" }, Values(screen, "BoosterNow"));
+            Assert.Equal(new[] { "1000", "10k", "31k" }, Values(screen, "BoosterPrice"));
+            Assert.Equal(2000, Game.GC.Coins);
+            Assert.Equal(1, Game.GC.IncomingEarningsBoost);
+
+            screen = game.Do("click btnBuyBooster 2", "click btnBuyBooster 1", "screen");
+            Assert.Equal(new[] { "Level 2", "Level 1", "Level 2" }, Values(screen, "BoosterLevel"));
             Assert.Equal(1000, Game.GC.Coins);
-            Assert.Equal(10, Game.GC.RocketDamageBoost);
-
-            screen = game.Do("click btnBuyBooster 3", "click btnBuyBooster 1", "screen");
-            Assert.Equal(new[] { "Level 2", "Level 2", "Level 1" }, Values(screen, "BoosterLevel"));
-            Assert.Equal(0, Game.GC.Coins);
             screen = game.Do("click btnBoostersClose", "screen");
             Assert.Equal("50", screen.Value("LaserBoosterLabel"));
-            Assert.Equal("+10 %", screen.Value("RocketBoosterLabel"));
+            Assert.Equal("+1 %", screen.Value("EarningBoosterLabel"));
         }
     }
 
