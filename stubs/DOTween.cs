@@ -9,14 +9,12 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InExpo, OutExpo, InOutExpo, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
+        Linear, InOutSine, InQuad, OutQuad, InCubic, OutCubic, InOutExpo, InBack, OutBack, OutBounce
     }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast }
 
     // Anything that plays over time: a Tweener (one value) or a Sequence (a timeline of tweens).
     public abstract class Tween
@@ -99,7 +97,7 @@ namespace DG.Tweening
                 if (done) { loop = n - 1; f = 1; }
             }
             if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1 - f;
-            apply(Easing.Evaluate(ease, f) + (loopType == LoopType.Incremental ? loop : 0));
+            apply(Easing.Evaluate(ease, f));
             SetDone(done);
         }
     }
@@ -400,7 +398,7 @@ namespace DG.Tweening
                 {
                     Quaternion step = Quaternion.Euler(by * (p - last));
                     last = p;
-                    t.localRotation = mode == RotateMode.WorldAxisAdd ? step * t.localRotation : t.localRotation * step;
+                    t.localRotation = t.localRotation * step;
                 });
         }
 
@@ -430,31 +428,15 @@ namespace DG.Tweening
             float u = 1 - t;
             switch (e)
             {
-                case Ease.InSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2);
                 case Ease.InOutSine: return (1 - Mathf.Cos(t * Mathf.PI)) / 2;
                 case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return 1 - u * u;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * u * u;
                 case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: return 1 - u * u * u;
-                case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - 4 * u * u * u;
-                case Ease.InQuart: return t * t * t * t;
-                case Ease.OutQuart: return 1 - u * u * u * u;
-                case Ease.InOutQuart: return t < 0.5f ? 8 * t * t * t * t : 1 - 8 * u * u * u * u;
-                case Ease.InExpo: return Mathf.Pow(2, 10 * (t - 1));
-                case Ease.OutExpo: return 1 - Mathf.Pow(2, -10 * t);
                 case Ease.InOutExpo: return t < 0.5f ? Mathf.Pow(2, 20 * t - 10) / 2 : 1 - Mathf.Pow(2, 10 - 20 * t) / 2;
                 case Ease.InBack: return t * t * ((S + 1) * t - S);
                 case Ease.OutBack: return 1 - u * u * ((S + 1) * u - S);
-                case Ease.InOutBack:
-                {
-                    float s = S * 1.525f, a = 2 * t, b = 2 * u;
-                    return t < 0.5f ? a * a * ((s + 1) * a - s) / 2 : 1 - b * b * ((s + 1) * b - s) / 2;
-                }
-                case Ease.InBounce: return 1 - Bounce(u);
                 case Ease.OutBounce: return Bounce(t);
-                case Ease.InOutBounce: return t < 0.5f ? (1 - Bounce(1 - 2 * t)) / 2 : (1 + Bounce(2 * t - 1)) / 2;
                 default: return t;
             }
         }

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup;
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount;
     }
 
     public static class Screen
@@ -23,12 +22,9 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        internal static bool mouseHeld, mouseDown, mouseUp;
-        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
+        internal static bool mouseHeld, mouseDown;
+        internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
     }
 
@@ -168,7 +164,6 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
-    public class Material : Object { }
     public class Canvas : Behaviour { }
     public class GridLayout : Behaviour { }
 

@@ -61,8 +61,6 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key)
         {
-            Input.keysDown.Add(key);
-            Step();
             Input.keysUp.Add(key);
             Step();
         }
@@ -101,9 +99,7 @@ namespace UnityEngine
             EventSystem.current = null;
             AudioListener.pause = false;
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
-            Time.frameCount = 0;
-            Input.mouseHeld = Input.mouseDown = Input.mouseUp = pendingDown = pendingUp = false;
-            Input.keysDown.Clear();
+            Input.mouseHeld = Input.mouseDown = pendingDown = pendingUp = false;
             Input.keysUp.Clear();
             mouseTarget = null;
             Random.rng = new System.Random(1);
@@ -115,7 +111,6 @@ namespace UnityEngine
         /// <summary>One frame: scene loads and queued answers, Start, FixedUpdate, mouse, Update, coroutines, tweens, LateUpdate, destroys.</summary>
         public static void Step()
         {
-            Time.frameCount++;
             Time.deltaTime = Time.unscaledDeltaTime = FrameTime;
             Time.time += FrameTime;
             Time.realtimeSinceStartup = Time.time;
@@ -140,8 +135,7 @@ namespace UnityEngine
                     DestroyNow(pair.Key);
                 }
             }
-            Input.mouseDown = Input.mouseUp = false;
-            Input.keysDown.Clear();
+            Input.mouseDown = false;
             Input.keysUp.Clear();
         }
 
@@ -184,7 +178,6 @@ namespace UnityEngine
             if (pendingUp)
             {
                 pendingUp = false;
-                Input.mouseUp = true;
                 Input.mouseHeld = false;
                 SendTo(mouseTarget, "OnMouseUp");
                 mouseTarget = null;

@@ -23,11 +23,8 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") { return values[key] is JsonNode n ? n.GetValue<string>() : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return values[key] is JsonNode n ? n.GetValue<int>() : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return values[key] is JsonNode n ? n.GetValue<float>() : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values = new JsonObject(); }
 
         public static void Save()

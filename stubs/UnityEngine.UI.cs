@@ -167,7 +167,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         public string name { get { return m_Name; } }
-        public bool isLoaded { get { return m_Name != null && Host.loadedScenes.Contains(m_Name); } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -219,8 +218,7 @@ namespace UnityEngine
 
     public class AsyncOperation
     {
-        public bool isDone;
         public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
+        internal void Complete() { completed?.Invoke(this); }
     }
 }
