@@ -46,7 +46,7 @@ namespace FlurrySDK
 {
     public static class Flurry
     {
-        public enum LogLevel { VERBOSE, DEBUG, INFO, WARN, ERROR, ASSERT }
+        public enum LogLevel { VERBOSE }
 
         public static void LogEvent(string eventId)
         {
