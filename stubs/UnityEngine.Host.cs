@@ -330,8 +330,7 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(co => co.owner == (object)owner); }
-        static void StopCoroutines(Behaviour owner) { coroutines.RemoveAll(co => co.owner == (object)owner); }
+        internal static void StopCoroutines(Behaviour owner) { coroutines.RemoveAll(co => co.owner == (object)owner); }
 
         /// <summary>Runs a coroutine to its next wait; false once it has ended.</summary>
         static bool Advance(Coroutine co)

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,8 +6,6 @@ using Xunit;
 /// <summary>Jobs 14 to 21: boosts for ads, the tutorial, ads, sound, analytics, the HUD, the camera, the back key.</summary>
 public class AroundTests
 {
-    static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
-
     static Game Loaded(System.Action<SaveGame> change = null)
     {
         return Game.Played(save =>
@@ -112,14 +109,14 @@ public class AroundTests
             Assert.Contains("[AdinCube] banner shown", game.Output);
             string close = "click btnShop|click btnShopClose";
             string output = game.Do(("wait 31|" + close + "|" + close).Split('|'));
-            Assert.Equal(0, Count(output, "interstitial shown"));
+            Assert.Equal(0, output.Count("interstitial shown"));
             output = game.Do(close.Split('|'));
-            Assert.Equal(1, Count(output, "interstitial shown"));
+            Assert.Equal(1, output.Count("interstitial shown"));
             Assert.Contains("[AdinCube] banner hidden", output);
             output = game.Do((close + "|" + close + "|" + close).Split('|'));
-            Assert.Equal(0, Count(output, "interstitial shown"));
+            Assert.Equal(0, output.Count("interstitial shown"));
             output = game.Do(("wait 31|" + close).Split('|'));
-            Assert.Equal(1, Count(output, "interstitial shown"));
+            Assert.Equal(1, output.Count("interstitial shown"));
             Assert.Contains("[AdinCube] banner shown", output);
 
             AdManager.inst.DisableNonRewardedAd = true;

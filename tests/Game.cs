@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -79,12 +81,15 @@ public sealed class Game : IDisposable
 
 public static class ScreenText
 {
-    /// <summary>The value shown after "NAME: " on the screen's first line for NAME, or null.</summary>
-    public static string Value(this string screen, string name)
+    /// <summary>The values shown after "NAME: " on the screen's lines for NAME, in order.</summary>
+    public static string[] Values(this string screen, string name)
     {
-        foreach (string line in screen.Split('\n'))
-            if (line.Trim().StartsWith(name + ": "))
-                return line.Trim().Substring(name.Length + 2);
-        return null;
+        return screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).ToArray();
     }
+
+    /// <summary>The value shown on the screen's first line for NAME, or null.</summary>
+    public static string Value(this string screen, string name) { return screen.Values(name).FirstOrDefault(); }
+
+    /// <summary>How often the text was printed.</summary>
+    public static int Count(this string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -11,8 +10,6 @@ public class ShopTests
     {
         return screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(prefix) && !l.Contains(":")).ToArray();
     }
-
-    static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
 
     [Fact]
     public void RocketShopSellsForCoinsCrystalsOrAVideoByLevel()
@@ -35,7 +32,7 @@ public class ShopTests
             Assert.Equal(0, Game.GC.Crystals);
 
             string output = game.Do("wait 31", "click btnShopClose", "click btnShop", "click btnShopClose", "click btnShop", "click btnShopClose", "screen");
-            Assert.Equal(1, Count(output, "[AdinCube] interstitial shown"));
+            Assert.Equal(1, output.Count("[AdinCube] interstitial shown"));
             Assert.Equal("none", output.Value("dialog"));
         }
     }
@@ -76,31 +73,26 @@ public class ShopTests
         using (Game game = Game.Played(save => save.Coins = 12000))
         {
             string screen = game.Do("click btnUpgrade", "screen");
-            Assert.Equal(new[] { "Unlock the laser", "Rocket damage", "Offline earnings" }, Values(screen, "BoosterDesc"));
-            Assert.Equal(new[] { "Level 1", "Level 1", "Level 1" }, Values(screen, "BoosterLevel"));
-            Assert.Equal(new[] { "1000", "10k", "10k" }, Values(screen, "BoosterPrice"));
-            Assert.Equal(new[] { "20", "0 %", "0 %" }, Values(screen, "BoosterNow"));
-            Assert.Equal(new[] { "50", "1 %", "1 %" }, Values(screen, "BoosterNext"));
+            Assert.Equal(new[] { "Unlock the laser", "Rocket damage", "Offline earnings" }, screen.Values("BoosterDesc"));
+            Assert.Equal(new[] { "Level 1", "Level 1", "Level 1" }, screen.Values("BoosterLevel"));
+            Assert.Equal(new[] { "1000", "10k", "10k" }, screen.Values("BoosterPrice"));
+            Assert.Equal(new[] { "20", "0 %", "0 %" }, screen.Values("BoosterNow"));
+            Assert.Equal(new[] { "50", "1 %", "1 %" }, screen.Values("BoosterNext"));
 
             screen = game.Do("click btnBuyBooster 3", "screen");
-            Assert.Equal(new[] { "Level 1", "Level 1", "Level 2" }, Values(screen, "BoosterLevel"));
-            Assert.Equal(new[] { "20", "0 %", "1 %" }, Values(screen, "BoosterNow"));
-            Assert.Equal(new[] { "1000", "10k", "31k" }, Values(screen, "BoosterPrice"));
+            Assert.Equal(new[] { "Level 1", "Level 1", "Level 2" }, screen.Values("BoosterLevel"));
+            Assert.Equal(new[] { "20", "0 %", "1 %" }, screen.Values("BoosterNow"));
+            Assert.Equal(new[] { "1000", "10k", "31k" }, screen.Values("BoosterPrice"));
             Assert.Equal(2000, Game.GC.Coins);
             Assert.Equal(1, Game.GC.IncomingEarningsBoost);
 
             screen = game.Do("click btnBuyBooster 2", "click btnBuyBooster 1", "screen");
-            Assert.Equal(new[] { "Level 2", "Level 1", "Level 2" }, Values(screen, "BoosterLevel"));
+            Assert.Equal(new[] { "Level 2", "Level 1", "Level 2" }, screen.Values("BoosterLevel"));
             Assert.Equal(1000, Game.GC.Coins);
             screen = game.Do("click btnBoostersClose", "screen");
             Assert.Equal("50", screen.Value("LaserBoosterLabel"));
             Assert.Equal("+1 %", screen.Value("EarningBoosterLabel"));
         }
-    }
-
-    static string[] Values(string screen, string name)
-    {
-        return screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).ToArray();
     }
 
     [Fact]
@@ -109,8 +101,8 @@ public class ShopTests
         using (Game game = Game.Played())
         {
             string screen = game.Do("click btnCrystalsShop", "screen");
-            Assert.Equal(new[] { "No ads", "Chest of crystals", "Bag of crystals", "Handful of crystals", "Restore purchases" }, Values(screen, "PackName"));
-            Assert.Equal(new[] { "$2.99", "$9.99", "$4.99", "$0.99", "..." }, Values(screen, "PackPrice"));
+            Assert.Equal(new[] { "No ads", "Chest of crystals", "Bag of crystals", "Handful of crystals", "Restore purchases" }, screen.Values("PackName"));
+            Assert.Equal(new[] { "$2.99", "$9.99", "$4.99", "$0.99", "..." }, screen.Values("PackPrice"));
 
             screen = game.Do("click btnBuyPack 2", "screen");
             Assert.Contains("\nwait screen\n", screen);
@@ -134,7 +126,7 @@ public class ShopTests
             Assert.DoesNotContain("interstitial shown", output);
 
             screen = game.Do("click btnCrystalsShop", "screen");
-            Assert.Equal(new[] { "Chest of crystals", "Bag of crystals", "Handful of crystals", "Restore purchases" }, Values(screen, "PackName"));
+            Assert.Equal(new[] { "Chest of crystals", "Bag of crystals", "Handful of crystals", "Restore purchases" }, screen.Values("PackName"));
             screen = game.Do("click btnBuyPack 4", "wait 1", "screen");
             Assert.Equal("CONGRATULATIONS!", screen.Value("ResultTitle"));
             Assert.Equal(1206, Game.GC.Crystals);
