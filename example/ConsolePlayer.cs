@@ -46,8 +46,10 @@ public class ConsolePlayer
                 Drag(words[1], words[2]);
                 break;
             case "tap":
-                Vector3 point = ScreenPoint(words[1]);
-                Host.MouseDown(point);
+                Vector3? point = ScreenPoint(words[1]);
+                if (point == null)
+                    break;
+                Host.MouseDown(point.Value);
                 Host.MouseUp();
                 Host.Run(0.2f);
                 break;
@@ -119,22 +121,27 @@ public class ConsolePlayer
         output.WriteLine("no button " + name);
     }
 
-    /// <summary>A world object's point on the screen: the centre of its collider, else its position.</summary>
-    Vector3 ScreenPoint(string name)
+    /// <summary>A shown object's point on the screen: the centre of its collider, else its position; else a line and null.</summary>
+    Vector3? ScreenPoint(string name)
     {
         GameObject go = Find(name);
         if (go == null)
-            throw new ArgumentException("nothing named " + name + " is shown");
+        {
+            output.WriteLine("nothing named " + name + " is shown");
+            return null;
+        }
         BoxCollider box = go.GetComponentInChildren<BoxCollider>();
         return Camera.main.WorldToScreenPoint(box != null ? box.WorldCenter : go.transform.position);
     }
 
     void Drag(string from, string to)
     {
-        Vector3 start = ScreenPoint(from), end = ScreenPoint(to);
-        Host.MouseDown(start);
+        Vector3? start = ScreenPoint(from), end = ScreenPoint(to);
+        if (start == null || end == null)
+            return;
+        Host.MouseDown(start.Value);
         for (int i = 1; i <= 10; i++)
-            Host.MouseMove(Vector3.Lerp(start, end, i / 10f));
+            Host.MouseMove(Vector3.Lerp(start.Value, end.Value, i / 10f));
         Host.MouseUp();
         Host.Run(0.5f);
     }

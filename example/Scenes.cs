@@ -221,7 +221,8 @@ public static class Scenes
         uic.portraitLayout = Add<Layout>(layout.gameObject);
         uic.landscapeLayout = Add<Layout>(Ui("LandscapeLayout", ui.transform, 0, 0, false));
 
-        // HUD: header, footer, HP bar, boost buttons.
+        // HUD: footer, HP bar, boost buttons, hidden under a dialog (m_UI); the header with the
+        // coins and crystals bars stays shown beside it, locked as the HUD is.
         GameObject hud = Ui("HUD", layout);
         InGameUI inGameUI = Add<InGameUI>(hud);
         dm.m_UI = hud;
@@ -229,7 +230,8 @@ public static class Scenes
         dm.m_platform = platform;
         dm.m_needDisabled.Add(Add<CanvasGroup>(hud));
 
-        Transform header = Ui("Header", hud.transform, 0, 880).transform;
+        Transform header = Ui("Header", layout, 0, 880).transform;
+        dm.m_needDisabled.Add(Add<CanvasGroup>(header.gameObject));
         uic.inGameUIHeader = header.gameObject;
         UIPosition headerPosition = Add<UIPosition>(header.gameObject);
         headerPosition.def = (RectTransform)Ui("HeaderPosition", hud.transform, 0, 880).transform;

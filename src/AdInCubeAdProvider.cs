@@ -19,6 +19,7 @@ public class AdInCubeAdProvider : AdProvider
         AdinCube.SetIOSAppKey(appKeyiOS);
         AdinCube.Interstitial.Init();
         AdinCubeInterstitialEventManager.OnAdCached += OnAdCached;
+        AddRewardedHandlers();
         LoadRewardedVideo();
     }
     
@@ -32,9 +33,11 @@ public class AdInCubeAdProvider : AdProvider
         isRewardedVideoLoaded = false;
 
         AdinCube.Rewarded.Fetch();
+    }
 
-        // Each call adds fresh handlers, and a completed ad calls this method again, so handlers
-        // pile up and later events fire once per past load.
+    // Added once, from Start: a completed ad calls LoadRewardedVideo again, which only fetches.
+    private void AddRewardedHandlers()
+    {
         AdinCubeRewardedEventManager.OnAdFetched += () =>
         {
             Debug.Log("Ad fetched");

@@ -33,7 +33,7 @@ public class DamageBoostForAd : MonoBehaviour
         {
             // Minutes and seconds, e.g. 125 seconds shows "02:05".
             timer.text = ((int)GameController.inst.dpsBoostTimer / 60).ToString("00") + ":" +
-                                    (GameController.inst.dpsBoostTimer % 60).ToString("00");
+                                    ((int)GameController.inst.dpsBoostTimer % 60).ToString("00");
             // The bar fills as time runs out: 30 of 120 seconds left gives 0.75.
             BoostIndicator.fillAmount = 1 - (GameController.inst.dpsBoostTimer / GameController.inst.damageBoostMaxTime);
         }

@@ -248,8 +248,8 @@ public class GameController : MachineBehaviour
                     
         am                        = FindObjectOfType<AudioManager>();
 
-        // Read here but not used further; muting is applied through Mute.
-        bool muted = loadedData.muted;
+        // The saved mute flag is applied as Mute applies it.
+        am.SwitchMute(loadedData.muted);
 
         GameAnalytics.Initialize();
 
@@ -812,7 +812,7 @@ public class GameController : MachineBehaviour
         {
             double dps_ = BaseDPS * damageMultiplier * launchTimeBoost;
 
-            // A booster multiplier of 0 reads as 1, so RocketDamageBoost adds at least 1 percent.
+            // RocketDamageBoost is the percentage added by the rocket booster.
             return dps_ + dps_ * RocketDamageBoost/100f;
         }
     }
@@ -821,7 +821,6 @@ public class GameController : MachineBehaviour
     {
         get {
             double rocketBoost = GetBoosterManager().getBoosterMultiplier(BoostersType.Rocket);
-            rocketBoost = rocketBoost == 0 ? 1 : rocketBoost;;
             return rocketBoost;
         }
     }
@@ -1060,9 +1059,9 @@ public class GameController : MachineBehaviour
     private Launcher findFreeLauncher()
     {
         Launcher res = null;
-        for (int i = 0; i < launchers.Length; i++)
+        for (int i = 0; i < launchersUnlocked; i++)
         {
-            // A launcher counts as free if it has no rocket or a zero-damage one.
+            // An unlocked launcher counts as free if it has no rocket or a zero-damage one.
             if ((launchers[i].rocketData == null) || (launchers[i].rocketData != null && launchers[i].rocketData.damage == 0))
             { 
                 res = launchers[i];

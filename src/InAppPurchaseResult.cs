@@ -91,12 +91,12 @@ public class InAppPurchaseResult : BaseDialog {
             if (amount > 0)
             {
                 float waitAnim = 1;
-                // With integer division any amount under 20 gives 0 per sprite, so the bar
-                // receives nothing; amount 100 gives 5 each.
+                // Integer division with a floor of one: any amount under 20 gives 1 per sprite;
+                // amount 100 gives 5 each.
                 for(int i=0;i<20;++i)
                 {
                     int perStep = amount / 20;
-                    if (perStep < 0)
+                    if (perStep < 1)
                     {
                         perStep = 1;
                     }

@@ -67,7 +67,7 @@ public class LaunchTimeBoostForAd : MonoBehaviour
         {
             // Minutes and seconds, e.g. 75 seconds shows "01:15".
             timerText.text = ((int) GameController.inst.launchTimeBoostTimer / 60).ToString("00") + ":" +
-                                    (GameController.inst.launchTimeBoostTimer % 60).ToString("00");
+                                    ((int)GameController.inst.launchTimeBoostTimer % 60).ToString("00");
             BoostIndicator.fillAmount = 1 - (GameController.inst.launchTimeBoostTimer / GameController.inst.launchTimeBoostMaxTime);
         }
     }

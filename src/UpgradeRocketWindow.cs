@@ -90,8 +90,8 @@ public class UpgradeRocketWindow : BaseDialog {
     }
 
     public void Close() {
-        // Closing still grants the rocket at its current level, so the dialog always ends with a
-        // rocket.
-        TakeRocket(GameController.inst.rocketToUpgradeLevel);
+        // Declining goes on with the coin purchase that the offer stood in for.
+        GameController.inst.GetRocketManager().NewRocket(GameController.inst.rocketToUpgradeLevel);
+        dismis();
     }
 }

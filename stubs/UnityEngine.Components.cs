@@ -31,7 +31,7 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate;
-        public static void Quit() { Host.quitRequested = true; }
+        public static void Quit() { Host.Quit(); }
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
     }
 

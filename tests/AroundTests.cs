@@ -20,27 +20,31 @@ public class AroundTests
     {
         using (Game game = Loaded())
         {
-            string screen = game.Do("click btnDamageBoost", "wait 1", "screen");
+            string screen = game.Do("click btnDamageBoost", "screen");
             Assert.Equal("01:59", screen.Value("DamageBoostTimer"));
             Assert.Equal("Damage x2", screen.Value("BoostLabel"));
-            Assert.Equal(2.5 * 2 * 1.01, Game.GC.DPS, 6);
+            Assert.Equal(2.5 * 2, Game.GC.DPS, 6);
             screen = game.Do("wait 10", "screen");
             Assert.Equal("01:49", screen.Value("DamageBoostTimer"));
 
             game.Restart();
             screen = game.Screen();
             Assert.Equal("01:48", screen.Value("DamageBoostTimer"));
-            screen = game.Do("click btnLaunchBoost", "wait 1", "screen");
+            screen = game.Do("click btnLaunchBoost", "screen");
             Assert.Equal("01:59", screen.Value("LaunchBoostTimer"));
-            Assert.Equal(2.5 * 4 * 1.01, Game.GC.DPS, 6);
+            Assert.Equal(2.5 * 4, Game.GC.DPS, 6);
 
             screen = game.Do("wait 110", "screen");
             Assert.Null(screen.Value("DamageBoostTimer"));
             Assert.Null(screen.Value("BoostLabel"));
             Assert.Equal("x2 damage for a video", screen.Value("DamageBoostCaption"));
-            Assert.Equal(2.5 * 2 * 1.01, Game.GC.DPS, 6);
+            Assert.Equal(2.5 * 2, Game.GC.DPS, 6);
             Assert.Null(game.Do("wait 10", "screen").Value("LaunchBoostTimer"));
-            Assert.Equal(2.5 * 1.01, Game.GC.DPS, 6);
+            Assert.Equal(2.5, Game.GC.DPS, 6);
+
+            // A second video in one session: its reward, and no error from earlier handlers.
+            Assert.Equal("01:59", game.Do("click btnDamageBoost", "screen").Value("DamageBoostTimer"));
+            Assert.Empty(Host.Errors);
         }
     }
 
@@ -139,6 +143,8 @@ public class AroundTests
             string output = game.Do("click btnMute", "click btnBuyRocket", "drag Cell4 Cell5", "click btnLaser");
             Assert.DoesNotContain("[Audio]", output);
             Assert.True(JsonUtility.FromJson<SaveGame>(System.Text.Json.Nodes.JsonNode.Parse(game.SavedJson())["MySettings"].GetValue<string>()).muted);
+            game.Restart();
+            Assert.DoesNotContain("[Audio]", game.Do("click btnBuyRocket"));
             Assert.Contains("[Audio] 10", game.Do("click btnMute"));
         }
     }
@@ -233,8 +239,13 @@ public class AroundTests
     {
         using (Game game = Game.Played())
         {
-            game.Do("key Escape");
+            game.Do("drag Cell0 Launcher0", "wait 10", "key Escape");
             Assert.True(Host.QuitRequested);
+            double coins = Game.GC.Coins, hp = Game.GC.GetCastle().phase.HP;
+            Host.End(); // the app is gone: only what Escape saved comes back
+            game.Restart();
+            Assert.Equal((coins, hp), (Game.GC.loadedData.Coins, Game.GC.loadedData.castleHP));
+            Assert.Equal("Firecracker (in Launcher0)", game.Screen().Value("Cell0"));
         }
     }
 }

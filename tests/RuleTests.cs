@@ -61,7 +61,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void BoostersUseTheTableThenTheFormulasAndDamageReadsZeroAsOne()
+    public void BoostersUseTheTableThenTheFormulasAndRocketDamageAddsItsPercentage()
     {
         using (Game game = Game.Played(save => save.LauncherCell[0] = 0))
         {
@@ -78,8 +78,8 @@ public class RuleTests
             Assert.Equal(10000, b.getBoosterPriceNextLevel(BT.Rocket));
 
             Assert.Equal(2.5, Game.GC.BaseDPS);
-            Assert.Equal(1, Game.GC.RocketDamageBoost);
-            Assert.Equal(2.525, Game.GC.DPS, 1e-9);
+            Assert.Equal(0, Game.GC.RocketDamageBoost);
+            Assert.Equal(2.5, Game.GC.DPS, 1e-9);
 
             b.increaseBoostLevel(BT.Laser);
             b.increaseBoostLevel(BT.Laser);

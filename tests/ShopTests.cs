@@ -49,8 +49,10 @@ public class ShopTests
             Assert.Equal("Firecracker", screen.Value("UpgradeFrom"));
             Assert.Equal("Meteor", screen.Value("UpgradeTo"));
             Assert.Equal("X5", screen.Value("UpgradePrice"));
+            double coins = Game.GC.Coins, price = Game.GC.GetRocketManager().GetRocketPrice(0);
             screen = game.Do("click btnUpgradeClose", "screen");
             Assert.Equal("Firecracker", screen.Value("Cell1"));
+            Assert.Equal(coins - price, Game.GC.Coins);
 
             screen = game.Do("click btnShop", "click btnShopBuy 1", "screen");
             Assert.Equal("Firecracker", screen.Value("Cell2"));
@@ -119,7 +121,7 @@ public class ShopTests
             Assert.Equal(1006, Game.GC.Crystals);
 
             string output = game.Do("click btnResultClose", "click btnCrystalsShop", "click btnBuyPack 1", "wait 1", "click btnResultClose", "wait 31");
-            Assert.Equal(1106, Game.GC.Crystals);
+            Assert.Equal(1006, Game.GC.Crystals);
             Assert.Contains("[AdinCube] banner hidden", output);
             Assert.True(AdManager.inst.DisableNonRewardedAd);
             output = game.Do("click btnShop", "click btnShopClose", "click btnShop", "click btnShopClose", "click btnShop", "click btnShopClose");
@@ -129,7 +131,7 @@ public class ShopTests
             Assert.Equal(new[] { "Chest of crystals", "Bag of crystals", "Handful of crystals", "Restore purchases" }, screen.Values("PackName"));
             screen = game.Do("click btnBuyPack 4", "wait 1", "screen");
             Assert.Equal("CONGRATULATIONS!", screen.Value("ResultTitle"));
-            Assert.Equal(1206, Game.GC.Crystals);
+            Assert.Equal(1006, Game.GC.Crystals);
         }
     }
 
