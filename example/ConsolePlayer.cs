@@ -43,7 +43,7 @@ public class ConsolePlayer
                 Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
                 break;
             case "drag":
-                Drag(words[1], words[2]);
+                Drag(words[1..]);
                 break;
             case "tap":
                 Vector3? point = ScreenPoint(words[1]);
@@ -134,14 +134,16 @@ public class ConsolePlayer
         return Camera.main.WorldToScreenPoint(box != null ? box.WorldCenter : go.transform.position);
     }
 
-    void Drag(string from, string to)
+    /// <summary>Presses at the first object, moves through each next one in turn, releases at the last.</summary>
+    void Drag(string[] names)
     {
-        Vector3? start = ScreenPoint(from), end = ScreenPoint(to);
-        if (start == null || end == null)
+        Vector3?[] points = Array.ConvertAll(names, ScreenPoint);
+        if (Array.IndexOf(points, null) >= 0)
             return;
-        Host.MouseDown(start.Value);
-        for (int i = 1; i <= 10; i++)
-            Host.MouseMove(Vector3.Lerp(start.Value, end.Value, i / 10f));
+        Host.MouseDown(points[0].Value);
+        for (int leg = 1; leg < points.Length; leg++)
+            for (int i = 1; i <= 10; i++)
+                Host.MouseMove(Vector3.Lerp(points[leg - 1].Value, points[leg].Value, i / 10f));
         Host.MouseUp();
         Host.Run(0.5f);
     }

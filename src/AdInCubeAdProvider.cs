@@ -90,14 +90,17 @@ public class AdInCubeAdProvider : AdProvider
     public override void ShowBanner(bool redraw = true)
     {
         AdinCube.Banner.Show(AdinCube.Banner.Size.Banner320X50, AdinCube.Banner.Position.Bottom);
-        // Adds a new handler on every call, so repeated shows stack banner callbacks.
-        AdinCubeBannerEventManager.OnAdShown += () =>
+        // Each call adds a handler that removes itself once the banner shows, so shows don't stack.
+        System.Action onShown = null;
+        onShown = () =>
         {
+            AdinCubeBannerEventManager.OnAdShown -= onShown;
             if (redraw)
             {
                 OnBannerShow();
             }
         };
+        AdinCubeBannerEventManager.OnAdShown += onShown;
     }
 
     public override void HideBanner(bool redraw = true)

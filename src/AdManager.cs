@@ -21,11 +21,11 @@ public class AdManager : MonoBehaviour
     {
         get
         {
-            // The force flag makes the getter report ads as enabled, regardless of the stored
+            // The force flag makes the getter report ads as disabled, regardless of the stored
             // preference.
             if (forceDisableNonRewardedAd)
             {
-                return false;
+                return true;
             }
             var val = PlayerPrefs.GetInt("AdManager.disable_ad", 0);
             disableNonRewardedAd = (val == 1 ? true : false);
@@ -125,14 +125,14 @@ public class AdManager : MonoBehaviour
         Debug.Log("Show Banner");
         if (!DisableNonRewardedAd)
         {
-            adProvider.ShowBanner();
+            adProvider.ShowBanner(redraw);
         }
     }
 
     public void HideBanner(bool redraw = true)
     {
         Debug.Log("Hide Banner");
-        adProvider.HideBanner();
+        adProvider.HideBanner(redraw);
     }
 
     public Vector2 getBannerSize()

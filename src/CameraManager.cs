@@ -18,7 +18,11 @@ public class CameraManager : MonoBehaviour
 
     private void OnNewCastle()
     {
-        // The copy keeps these listeners, so it handles the next castle in turn.
+        // The copy listens for itself from its Awake and handles the next castle in turn; this one,
+        // disabled below, stops listening.
+        EventManager.StopListening(GameEvent.NEW_CASTLE, OnNewCastle);
+        EventManager.StopListening(GameEvent.CASTLE_MANAGER_INIT, OnNewCastle);
+        EventManager.StopListening(GameEvent.CASTLE_DESTROYED, OnCastleDestroyed);
         var newCam = Instantiate(gameObject);
         newCam.transform.parent = transform.parent;
         newCam.GetComponent<CinemachineVirtualCamera>().LookAt = GameController.inst.GetCastleManager().castle.transform.Find("CameraTarget");

@@ -88,16 +88,16 @@ public class Cell : MonoBehaviour
             return;
         
         transform.position = PlaneCast() - distance;
+        target = null;
 
-        // Within 1.2 units of the start no target is chosen, which keeps a tap from counting as a
-        // drop.
+        // Within 1.2 units of the start no target is chosen and an earlier one is dropped, which
+        // keeps a tap, or a drag brought back to its start, from counting as a drop.
         if (Vector3.Distance(transform.position, startPos) < 1.2f)
             return;
 
         // The screen distance between the first two cells is the largest snap radius; this needs
         // at least two cells.
         float closestDist = Vector3.Distance(Camera.main.WorldToScreenPoint(gc.cells[0].transform.position), Camera.main.WorldToScreenPoint(gc.cells[1].transform.position));
-        target = null;
         float dist;
         for (int i = 0; i < gc.cells.Length; ++i)
         {

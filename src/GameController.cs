@@ -216,13 +216,13 @@ public class GameController : MachineBehaviour
         Rect safeArea = Screen.safeArea;
 
         // With a zero reference vector this keeps only the safe area's top edge, so both cameras
-        // start below any notch. Example: height 1000, safe area y 0 and height 950 gives 0.95, a
-        // viewport from 0.05 to 1.0.
+        // end below any notch. Example: height 1000, safe area y 0 and height 950 gives 0.95, a
+        // viewport from 0 to 0.95. The safe area's x is in pixels; the viewport's is a fraction.
         float bottomInsets =  (safeArea.height + safeArea.y - referenceVector.y) / Screen.height;
 
-        Camera.main.rect = new Rect(safeArea.x, 1f - bottomInsets,
+        Camera.main.rect = new Rect(safeArea.x / Screen.width, referenceVector.y / Screen.height,
                                         1f, bottomInsets);
-        uiCamera.rect = new Rect(safeArea.x, 1f - bottomInsets,
+        uiCamera.rect = new Rect(safeArea.x / Screen.width, referenceVector.y / Screen.height,
             1f, bottomInsets);
 
         AdManager.inst.adProvider.OnBannerShow = OnBannerShow;
@@ -293,6 +293,14 @@ public class GameController : MachineBehaviour
     public override void Update()
     {
         base.Update();
+
+        // The back key quits only from the play state; key-up lasts one frame, so it is read here
+        // rather than in FixedUpdate, which may skip a frame.
+        if (Input.GetKeyUp(KeyCode.Escape))
+        {
+            if (currentState is GamePlayState)
+                Application.Quit();
+        }
 
         if (currentState is GamePlayState)
         {
@@ -646,13 +654,6 @@ public class GameController : MachineBehaviour
     }
 
     public override void FixedUpdate() {
-        // The back key quits only from the play state.
-        if (Input.GetKeyUp(KeyCode.Escape))
-        {
-            if (currentState is GamePlayState)
-                Application.Quit();
-        }
-
         if (DamageBoostEnabled)
         {
             // Counts down in fixed steps; reaching zero turns the boost off.
@@ -874,7 +875,7 @@ public class GameController : MachineBehaviour
     {
         Debug.Log("OnBannerShow: ");
         // Waits one second, presumably so the banner size is available, then shrinks the cameras
-        // from the bottom by the banner height.
+        // from the bottom by the banner height, up to the safe area's top edge.
         StartCoroutine(WaitAndDo(1.0f, () => {
             Vector2 bannerSize = AdManager.inst.getBannerSize();
             Rect safeArea = Screen.safeArea;
@@ -882,9 +883,9 @@ public class GameController : MachineBehaviour
             Debug.Log("BannerSize: " + bannerSize.x + " x " + bannerSize.y);
             float bottomInsets = (safeArea.height + safeArea.y - bannerSize.y) / Screen.height;
 
-            Camera.main.rect = new Rect(safeArea.x, 1f - bottomInsets,
+            Camera.main.rect = new Rect(safeArea.x / Screen.width, bannerSize.y / Screen.height,
                 1f, bottomInsets);
-            uiCamera.rect = new Rect(safeArea.x, 1f - bottomInsets,
+            uiCamera.rect = new Rect(safeArea.x / Screen.width, bannerSize.y / Screen.height,
                 1f, bottomInsets);
         })); ;
 

@@ -75,6 +75,7 @@ public class InAppPurchaseResult : BaseDialog {
         {
             string text = "You got " + amount + " crystals!";
             m_crystalsLabel.text = text;
+            m_crystalsLabel.gameObject.SetActive(true);
         }        
 
         // The animation is started from Update instead of here.

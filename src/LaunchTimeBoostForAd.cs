@@ -35,6 +35,13 @@ public class LaunchTimeBoostForAd : MonoBehaviour
         ShowButton();
     }
 
+    // A destroyed button stops listening, so the boost events never reach it.
+    void OnDestroy()
+    {
+        EventManager.StopListening(GameEvent.LAUNCH_TIME_BOOST_ACTIVATED, OnLaunchTimeBoostActivated);
+        EventManager.StopListening(GameEvent.LAUNCH_TIME_BOOST_DEACTIVATED, OnLaunchTimeBoostDeactivated);
+    }
+
     void Update()
     {
         buttonCanvasGroup.alpha = AdManager.inst.isRewardedVideoLoaded || GameController.inst.LaunchTimeBoostEnabled ? 1 : 0.5f;
@@ -112,8 +119,11 @@ public class LaunchTimeBoostForAd : MonoBehaviour
 
     public void OnLaunchTimeBoostActivated()
     {
-        // Setting hidden to false keeps the boost timer display visible while the boost runs.
+        // The button, and its boost timer, shows while the boost runs, even if it had slid off
+        // while the ad played.
         hidden         = false;
+        button.interactable = true;
+        ShowButton();
         Bkg.sprite     = ActivatedSprite;
         icon.SetActive(false);
         timerText.gameObject.SetActive(true);

@@ -12,6 +12,8 @@ public class RocketPool : MonoBehaviour
 
     public void Clear()
     {
+        // Entries destroyed elsewhere are dropped first, as in GetRocket.
+        rockets.RemoveAll(item => item == null);
         foreach (Rocket r in rockets)
         {
             Destroy(r.gameObject);

@@ -66,6 +66,16 @@ public class ShopItem : MonoBehaviour {
         startPosB = bottomScaler.transform.localPosition; 
     }
 
+    // A destroyed card stops listening, so the events never reach it.
+    void OnDestroy() {
+        EventManager.StopListening(GameEvent.NEW_ROCKET_PLACED, UpdateItemState);
+        EventManager.StopListening(GameEvent.BUY_ROCKET, UpdateItemState);
+        EventManager.StopListening(GameEvent.CASTLE_IMPACT, UpdateItemState);
+        EventManager.StopListening(GameEvent.CRYSTALS_CHANGED, UpdateItemState);
+        EventManager.StopListening(GameEvent.REWARDED_VIDEO_LOADED, UpdateAdButtonState);
+        EventManager.StopListening(GameEvent.REWARDED_VIDEO_SUCCESS, UpdateAdButtonState);
+    }
+
     public void OnEnable() {
         UpdateAdButtonState();
     }

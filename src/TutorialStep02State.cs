@@ -20,8 +20,7 @@ public class TutorialStep02State : State
 	{
 		base.Enter();
 			
-		// This listener is never removed in Exit, so later NEW_ROCKET_LEVEL events still hide the
-		// finger.
+		// Exit removes this listener, so later NEW_ROCKET_LEVEL events leave the finger alone.
 		EventManager.StartListening(GameEvent.NEW_ROCKET_LEVEL, hideFinger);
 		tutorial = Tutorial.Instance;
 		tutorial.buyButton.Interactable = false;
@@ -75,6 +74,7 @@ public class TutorialStep02State : State
 
 	public override void Exit()
 	{
+		EventManager.StopListening(GameEvent.NEW_ROCKET_LEVEL, hideFinger);
 		dragSequence.Kill();
 		base.Exit();
 	}

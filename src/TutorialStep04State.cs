@@ -18,8 +18,8 @@ public class TutorialStep04State : State
 		base.Enter();
 		tutorial = Tutorial.Instance;
 		EventManager.StartListening(GameEvent.SHOW_BOOST_SHOP, Next);
-		// The finger may be shown later by this event instead of on Enter; this listener is not
-		// removed in Exit.
+		// The finger may be shown later by this event instead of on Enter; Exit removes this
+		// listener.
 		EventManager.StartListening(GameEvent.TUTORIAL_STEP04_CAN_SHOW, ShowFinger);
 
 		tutorial.finger.SetActive(false);
@@ -54,6 +54,7 @@ public class TutorialStep04State : State
 	public override void Exit()
 	{
 		EventManager.StopListening(GameEvent.SHOW_BOOST_SHOP, Next);
+		EventManager.StopListening(GameEvent.TUTORIAL_STEP04_CAN_SHOW, ShowFinger);
 		// If the finger was never shown, pushSequence is still null here.
 		pushSequence.Kill();
 		base.Exit();

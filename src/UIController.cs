@@ -37,8 +37,9 @@ public class UIController : MonoBehaviour {
 		if (inst == null)
 			inst = this;
 		else if(inst != this) {
-			// A duplicate destroys its object, yet the rest of Awake still runs for it this frame.
+			// A duplicate destroys its object and stops here, so it neither listens nor persists.
 			Destroy(this.gameObject);
+			return;
 		}
 
 		DontDestroyOnLoad(gameObject);
@@ -46,12 +47,12 @@ public class UIController : MonoBehaviour {
         
         //choose portrait / horizontal UI
         if(Screen.width > Screen.height) {
-            // The chosen layout is turned off, then back on below, so its components start fresh.
+            // The other layout is turned off and the chosen one on below, so only one shows.
             workLayout = landscapeLayout;
-            landscapeLayout.gameObject.SetActive(false);
+            portraitLayout.gameObject.SetActive(false);
         } else {
             workLayout = portraitLayout;
-            portraitLayout.gameObject.SetActive(false);
+            landscapeLayout.gameObject.SetActive(false);
         }
         workLayout.gameObject.SetActive(true);
 

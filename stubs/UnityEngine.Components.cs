@@ -14,7 +14,9 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1080, height = 1920;
-        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
+        /// <summary>Host API (the device's part): a notched screen's safe area, in pixels; null is the whole screen.</summary>
+        public static Rect? notchedSafeArea;
+        public static Rect safeArea { get { return notchedSafeArea ?? new Rect(0, 0, width, height); } }
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }

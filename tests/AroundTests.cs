@@ -123,6 +123,8 @@ public class AroundTests
             Assert.Equal(1, output.Count("interstitial shown"));
             Assert.Contains("[AdinCube] banner shown", output);
 
+            AdManager.inst.forceDisableNonRewardedAd = true;
+            Assert.DoesNotContain("interstitial shown", game.Do(("wait 31|" + close + "|" + close + "|" + close).Split('|')));
             AdManager.inst.DisableNonRewardedAd = true;
             game.Restart();
             Assert.DoesNotContain("banner shown", game.Output.Substring(game.Output.LastIndexOf("[Facebook] activate_app")));
@@ -221,6 +223,22 @@ public class AroundTests
             CinemachineVirtualCamera next = brain.ActiveVirtualCamera.VirtualCameraGameObject.GetComponent<CinemachineVirtualCamera>();
             Assert.NotSame(first, next);
             Assert.Equal(Game.GC.GetCastle().cameraTarget, next.LookAt);
+            Assert.Equal(3, next.transform.parent.childCount); // the first, one copy for the first castle, one for the next
+        }
+        Screen.notchedSafeArea = new Rect(54, 0, 1026, 1800);
+        try
+        {
+            using (Game game = new Game())
+                Assert.Equal(new Rect(0.05f, 0, 1, 0.9375f), Camera.main.rect);
+            using (Game game = Game.Played())
+            {
+                game.Do("wait 1.5");
+                Assert.Equal(new Rect(0.05f, 50 / 1920f, 1, 1750 / 1920f), Camera.main.rect);
+            }
+        }
+        finally
+        {
+            Screen.notchedSafeArea = null;
         }
         Screen.height = 2400;
         try
