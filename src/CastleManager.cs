@@ -113,7 +113,7 @@ public class CastleManager : MonoBehaviour
 		GameObject startC = new List<GameObject>(scene.GetRootGameObjects()).Find(item => ( item.name == "CylinderBase" ));
 		startC.transform.parent = enviro.transform;
         prevCastle = castle;
-        castle =  startC.transform.Find("Building").GetComponent<Castle>() as Castle;
+        castle =  startC.transform.Find("Building").GetComponent<Castle>();
         SaveGame c = GameController.inst.loadedData;
         // A saved HP of zero or below counts as not saved, and the castle restarts at the first
         // phase's maximum HP.
@@ -133,7 +133,7 @@ public class CastleManager : MonoBehaviour
 		c.transform.parent = enviro.transform;
         prevCastle = castle;
         Transform building = c.transform.Find("Building");
-        castle =  building.GetComponent<Castle>() as Castle;
+        castle =  building.GetComponent<Castle>();
         castle.Init( 0, castle.phases[0].maxHP );
         
         TransitionToNextCastle();

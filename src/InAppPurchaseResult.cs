@@ -135,7 +135,7 @@ public class InAppPurchaseResult : BaseDialog {
 
         Vector3 endPosition = m_target.GetComponent<RectTransform>().transform.position;
 
-        GameObject tempObject = (GameObject)Instantiate(pref);
+        GameObject tempObject = Instantiate(pref);
         
         // Picks among the first three sprites, so crystalFly needs at least three entries.
         tempObject.GetComponent<SpriteRenderer>().sprite = crystalFly[Random.Range(0, 3)];

@@ -29,7 +29,7 @@ public class UIBar : MonoBehaviour
         if(posBoosterOn != null && posBoosterOff != null){
             // Moves the label between two anchors depending on whether the damage boost is on.
             var position = GameController.inst.DamageBoostEnabled ? posBoosterOn.transform.localPosition : posBoosterOff.transform.localPosition;
-            label.transform.localPosition = (Vector2) new Vector2(position.x, position.y);
+            label.transform.localPosition = new Vector2(position.x, position.y);
         }
         
         if(progressBar != null) {
