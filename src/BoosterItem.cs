@@ -90,7 +90,6 @@ public class BoosterItem : MonoBehaviour
     public bool ifAvailablIncreate(BoostersType type)
     {
         double price = GameController.inst.GetBoosterManager().getBoosterPriceNextLevel(type);
-        int curLevel = GameController.inst.GetBoosterManager().getBosterLevel(type);
         return price <= GameController.inst.Coins;
     }
 }

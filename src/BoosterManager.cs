@@ -46,7 +46,6 @@ public class BoosterManager : MonoBehaviour
     public double getBoosterPriceNextLevel(BoostersType type)
     {
         int curLevel = getBosterLevel(type);
-        int maxLevel = getBosterMaxLevel(type);
         foreach (BoosterData bd in m_boostersData)
         {
             if (bd.m_type == type)

@@ -73,8 +73,6 @@ public class BoostersShopWindow : BaseDialog
         }
 
         double price = GameController.inst.GetBoosterManager().getBoosterPriceNextLevel(boostType);
-        int curLevel = GameController.inst.GetBoosterManager().getBosterLevel(boostType);
-        int maxLevel = GameController.inst.GetBoosterManager().getBosterMaxLevel(boostType);
         if (item.ifAvailablIncreate(boostType))
         {
             // Coins are deducted before the level rises, so the price read above is the one paid.

@@ -155,7 +155,6 @@ public class CrystalsShop : BaseDialog
     /// </summary>
     private float totalHeight()
     {
-        List<InAppData> l = GameController.inst.GetInAppManager().inAppsData;
         float constraintCount = container.GetComponent<GridLayoutGroup>().constraintCount;
         return (totalItems * itemHeight / constraintCount) + bottomMargin;
     }
@@ -171,8 +170,7 @@ public class CrystalsShop : BaseDialog
             // Index 0 means the target is the top, offset by topMargin; e.g. margin 100 over 1400
             // gives 1 - 100/1400 ≈ 0.93.
             float scrollPos = itemHeight * index + topMargin;
-            float scrollSize = (totalH);
-            float normalizedTmpPos = 1 - (scrollPos / scrollSize);
+            float normalizedTmpPos = 1 - (scrollPos / totalH);
 
             scrollRect.normalizedPosition = new Vector2(1, normalizedTmpPos);
         }

@@ -585,8 +585,7 @@ public class GameController : MachineBehaviour
     {
         TimeSpan t = DateTime.UtcNow - new DateTime(1970, 1, 1);
         // Casting to int overflows after 2038.
-        int secondsSinceEpoch = (int)t.TotalSeconds;
-        return secondsSinceEpoch;
+        return (int)t.TotalSeconds;
     }
 
     public void GoToGame()
@@ -821,8 +820,7 @@ public class GameController : MachineBehaviour
     public double RocketDamageBoost
     {
         get {
-            double rocketBoost = GetBoosterManager().getBoosterMultiplier(BoostersType.Rocket);
-            return rocketBoost;
+            return GetBoosterManager().getBoosterMultiplier(BoostersType.Rocket);
         }
     }
     
@@ -949,8 +947,6 @@ public class GameController : MachineBehaviour
 
     public void onMergeRocket()
     {
-        bool merged = false;
-
         // Tries the highest level first and stops after the first successful action on one pair.
         for (int i = Level; i >= 0; i--)
             if (tryMerge(i))

@@ -169,8 +169,7 @@ public class InAppPurchaseResult : BaseDialog {
         {
             // With speed 0.8 the flight lasts 1.25 s before easing.
             distCovered = (Time.time - startTime) * speed;
-            float newTime = timeModifierFunc(distCovered);
-            distCovered = newTime;
+            distCovered = timeModifierFunc(distCovered);
 
             float newX = curveX.Evaluate(distCovered);
             float newY = curveY.Evaluate(distCovered);

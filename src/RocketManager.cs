@@ -160,7 +160,7 @@ public class RocketManager : MonoBehaviour
 
     public void NewDefaultRocket()
     {
-        NewRocket((GameController.inst.GetDefaultRocketIndex()));
+        NewRocket(GameController.inst.GetDefaultRocketIndex());
     }
 
     /// <summary>

@@ -71,9 +71,8 @@ public class ShopWindow : BaseDialog {
             // items, margins 200 in total: 1 - 1540/5000 = 0.692.
             int needItemPos = GameController.inst.Level - 5;
             needItemPos = Mathf.Max(0, needItemPos);
-            float totalHeight = this.totalHeight();
             float needHeight = 480 * needItemPos + topMargin;
-            float normalizedPos = 1 - needHeight / totalHeight;
+            float normalizedPos = 1 - needHeight / totalHeight();
             scrollRect.normalizedPosition = new Vector2(0f, normalizedPos);
         }
         // Cleared after one frame so the user can scroll freely until the window is enabled again.
