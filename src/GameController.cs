@@ -916,9 +916,9 @@ public class GameController : MachineBehaviour
         // Offline pay needs at least one minute away and at least one armed launcher.
         if (BaseDPS > 0 && seconds>=60)
         {
-            // Time away is capped at 8 hours (28800 s) and pays one eighth of the base DPS.
+            // Time away is capped at 8 hours (maxSeconds) and pays one eighth of the base DPS.
             // Example: 8 hours at 10 DPS gives 36000.
-            offlineReward = BaseDPS * Mathf.Clamp(seconds,0,28800) / 8;
+            offlineReward = BaseDPS * Mathf.Clamp(seconds,0,OfflineEarningsWindow.maxSeconds) / 8;
             DialogManager.showDialog(DialogManager.DIALOG_ID.OfflineEarningsDlg);
             
             // The save stamps a new time, so returning again does not count the same interval
