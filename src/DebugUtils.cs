@@ -11,10 +11,10 @@ public class DebugUtils : MonoBehaviour
     public Text fps;
     private float deltaTime = 0.0f;
     public Text trL_t;
-    bool trL = true;
-    bool light_e = true;
-    bool pl_e = true;
-    bool bu_e = true;
+    bool translucentEnabled = true;
+    bool lightEnabled = true;
+    bool platformEnabled = true;
+    bool buildingEnabled = true;
     public GameObject light;
     public GameObject platform;
     public GameObject building;
@@ -35,23 +35,23 @@ public class DebugUtils : MonoBehaviour
     
     public void onTL()
     {
-        trL = !trL;
-        trL_t.text  = trL.ToString();
-        Camera.main.GetComponent<TranslucentImageSource>().enabled = trL;
+        translucentEnabled = !translucentEnabled;
+        trL_t.text  = translucentEnabled.ToString();
+        Camera.main.GetComponent<TranslucentImageSource>().enabled = translucentEnabled;
     }    
     public void onLight()
     {
-        light_e = !light_e;
-        light.SetActive(light_e);
+        lightEnabled = !lightEnabled;
+        light.SetActive(lightEnabled);
     }    
     public void onPl()
     {
-        pl_e = !pl_e;
-        platform.SetActive(pl_e);
+        platformEnabled = !platformEnabled;
+        platform.SetActive(platformEnabled);
     } 
     public void onBuilding()
     {
-        bu_e = !bu_e;
-        building.SetActive(bu_e);
+        buildingEnabled = !buildingEnabled;
+        building.SetActive(buildingEnabled);
     }
 }

@@ -561,9 +561,9 @@ public class GameController : MachineBehaviour
         double price = GetRocketManager().GetRocketPrice(index);
         // Upgrades are offered only for rocket indices more than 4 below the current level.
         // Example: at level 10, indices 0 to 5.
-        bool     av    = index < inst.Level - 4;
+        bool     upgradeAvailable = index < inst.Level - 4;
 
-        if (Coins >= price && av && currentTime() - lastTimeOpenShopWindow >60)
+        if (Coins >= price && upgradeAvailable && currentTime() - lastTimeOpenShopWindow >60)
         {
             rocketToUpgradeLevel = index;
             // Offered only if the player can pay crystals or watch a rewarded video; otherwise the
