@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 14 to 21: boosts for ads, the tutorial, ads, sound, analytics, the HUD, the camera, the back key.</summary>
+/// <summary>Boosts for ads, the tutorial, ads, sound, analytics, the HUD, the camera, the back key.</summary>
 public class AroundTests
 {
     static Game Loaded(System.Action<SaveGame> change = null)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Jobs 9 to 13: the rocket shop, the upgrade offer, the boosters shop, the crystals shop, offline earnings.</summary>
+/// <summary>The rocket shop, the upgrade offer, the boosters shop, the crystals shop, offline earnings.</summary>
 public class ShopTests
 {
     static string[] Buttons(string screen, string prefix)
