@@ -133,8 +133,7 @@ public class CrystalsShop : BaseDialog
 
     private void restorePurchase()
     {
-        InAppManager.onPurchase onPurchaseFunc = GameController.inst.onPurchase;
-        GameController.inst.GetInAppManager().RestorePurchases(onPurchaseFunc);
+        GameController.inst.GetInAppManager().RestorePurchases(GameController.inst.onPurchase);
     }
 
     private void beginPurchase(string productID)
@@ -142,8 +141,7 @@ public class CrystalsShop : BaseDialog
         if (GameController.inst.GetInAppManager().isInitialized)
         {
             GameController.inst.DialogManager.ShowWait(true);
-            InAppManager.onPurchase onPurchaseFunc = GameController.inst.onPurchase;
-            GameController.inst.GetInAppManager().beginPurchase(productID, onPurchaseFunc);
+            GameController.inst.GetInAppManager().beginPurchase(productID, GameController.inst.onPurchase);
         }
     }
 

@@ -73,8 +73,7 @@ public class InAppPurchaseResult : BaseDialog {
             m_crystalsLabel.gameObject.SetActive(false);            
         }else
         {
-            string text = "You got " + amount + " crystals!";
-            m_crystalsLabel.text = text;
+            m_crystalsLabel.text = "You got " + amount + " crystals!";
             m_crystalsLabel.gameObject.SetActive(true);
         }        
 
@@ -150,8 +149,7 @@ public class InAppPurchaseResult : BaseDialog {
         }
 
         Vector3 startPosition = m_startPos.GetComponent<RectTransform>().transform.position;
-        float rnd = Random.Range(-0.8f, 0.8f);
-        startPosition.x += rnd;
+        startPosition.x += Random.Range(-0.8f, 0.8f);
 
         AnimationCurve curveX = new AnimationCurve(new Keyframe(0.0f, startPosition.x), new Keyframe(1.0f, endPosition.x));
         AnimationCurve curveY = new AnimationCurve(new Keyframe(0.0f, startPosition.y), new Keyframe(1.0f, endPosition.y));

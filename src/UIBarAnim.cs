@@ -60,11 +60,10 @@ public class UIBarAnim : UIBar {
  
 
     /// <summary>
-    /// The anim flag blocks overlapping pulses; the scale is reset to 1, not to cScale.
+    /// The anim flag blocks overlapping pulses; the scale is reset to 1, not to the scale it had.
     /// </summary>
     IEnumerator scaleAnim() {
         anim = true;
-        Vector2 cScale = this.gameObject.transform.localScale;
         
         this.gameObject.transform.localScale = new Vector2(1.12f,1.12f);
         yield return new WaitForSeconds( 0.1f );
