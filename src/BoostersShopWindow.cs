@@ -12,7 +12,7 @@ public class BoostersShopWindow : BaseDialog
     public float topMargin;
     public float bottomMargin;
 
-    private List<GameObject> tmpContainer = new List<GameObject>();
+    private List<GameObject> items = new List<GameObject>();
 
     public GameObject tutorialPos;
 
@@ -38,7 +38,7 @@ public class BoostersShopWindow : BaseDialog
         {
             // Zeroed local position lets the GridLayoutGroup place each item.
             GameObject go = Instantiate(itemTemplate, Vector3.zero, Quaternion.identity, container.transform);
-            tmpContainer.Add(go);
+            items.Add(go);
             go.SetActive(true);
             go.transform.localPosition = Vector3.zero;
             BoosterItem itemData = go.GetComponent<BoosterItem>();
@@ -85,7 +85,7 @@ public class BoostersShopWindow : BaseDialog
 
     public Transform getLaserTutorialPos()
     {
-        foreach (GameObject item in tmpContainer)
+        foreach (GameObject item in items)
         {
             BoosterItem comp = item.gameObject.GetComponent<BoosterItem>();
             if (comp != null)

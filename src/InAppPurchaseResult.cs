@@ -127,7 +127,7 @@ public class InAppPurchaseResult : BaseDialog {
     /// Each call counts itself in m_animCount while alive; the close animation fires when the count
     /// drops back to 5.
     /// </summary>
-    public IEnumerator animateUIObject(float startAlpha, float endAlpha, float wait, float speed, int a)
+    public IEnumerator animateUIObject(float startAlpha, float endAlpha, float wait, float speed, int perStep)
     {
         m_animCount++;
         yield return new WaitForSeconds(wait);
@@ -173,7 +173,7 @@ public class InAppPurchaseResult : BaseDialog {
             float newY = curveY.Evaluate(distCovered);
             float newZ = curveZ.Evaluate(distCovered);
 
-            float a2 = alpha.Evaluate(distCovered);
+            float spriteAlpha = alpha.Evaluate(distCovered);
 
             float scale = curveS.Evaluate(distCovered);
 
@@ -183,7 +183,7 @@ public class InAppPurchaseResult : BaseDialog {
             tempObject.GetComponent<Transform>().localScale = new Vector3(scale, scale, scale);
 
             Color c = tempObject.GetComponent<SpriteRenderer>().color;
-            c.a = a2;
+            c.a = spriteAlpha;
             tempObject.GetComponent<SpriteRenderer>().color = c;
 
             yield return null;
@@ -192,7 +192,7 @@ public class InAppPurchaseResult : BaseDialog {
 
         if (m_crystalBar != null)
         {
-            m_crystalBar.addValueView(a);
+            m_crystalBar.addValueView(perStep);
         }
 
         m_animCount--;

@@ -30,13 +30,13 @@ public class ShopWindow : BaseDialog {
         RocketData[] data = GameController.inst.GetRocketManager().rocketData;
         for(int i=0; i<data.Length; i++) {
             if(data[i] == null) continue;
-            GameObject tmp = GameObject.Instantiate(itemTemplate, Vector3.zero, Quaternion.identity, container.transform);
+            GameObject card = GameObject.Instantiate(itemTemplate, Vector3.zero, Quaternion.identity, container.transform);
             // Each card is 480 units tall; null entries are skipped but still reserve their slot,
             // so positions match indices.
-            tmp.transform.localPosition = new Vector3(0f, -(topMargin + i * 480), 0);
-            tmp.transform.localRotation = Quaternion.Euler(Vector3.zero);
-            tmp.SetActive(true);
-            ShopItem itemData = tmp.GetComponent<ShopItem>();
+            card.transform.localPosition = new Vector3(0f, -(topMargin + i * 480), 0);
+            card.transform.localRotation = Quaternion.Euler(Vector3.zero);
+            card.SetActive(true);
+            ShopItem itemData = card.GetComponent<ShopItem>();
             if(itemData == null) continue;
             // Only the rocket's body is shown, moved to the UI layer so the UI camera renders it.
             GameObject model = GameObject.Instantiate(data[i].model.GetComponent<Rocket>().body, itemData.modelContainer);

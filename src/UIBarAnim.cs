@@ -42,13 +42,13 @@ public class UIBarAnim : UIBar {
     }
 
 
-    public void addValueView(int a){
-        if(a == 0)
+    public void addValueView(int amount){
+        if(amount == 0)
         {
             // Zero resets the display to the real value before adding.
             valueAnim = value;
         }
-        valueAnim += a;
+        valueAnim += amount;
         // The shown value is capped at value, so it can never get ahead of the real number.
         if(valueAnim > value){
             valueAnim = value;
