@@ -885,7 +885,7 @@ public class GameController : MachineBehaviour
                 1f, bottomInsets);
             uiCamera.rect = new Rect(safeArea.x / Screen.width, bannerSize.y / Screen.height,
                 1f, bottomInsets);
-        })); ;
+        }));
 
         
     }
